@@ -119,7 +119,7 @@ namespace WebApplication1
                 if (cookie == null || string.IsNullOrEmpty(cookie.Value))
                 {
                     string value = "163";
-                    cookie = new System.Web.HttpCookie("UserType", value);
+                    cookie = new System.Web.HttpCookie("age", value);
                     cookie.Expires = DateTime.Now.AddDays(1);
                     context.Response.Cookies.Add(cookie);
                 }
