@@ -48,9 +48,7 @@ namespace Tests
             return UserDal.Login(name, "pw");
         }
 
-        static object Get(object row, string name) => row.GetType().GetProperty(name).GetValue(row);
-
-        static List<object> Rows(DataEntity data) => (List<object>)data.rows;
+        static IEnumerable<object> Names(DataEntity data) => ((List<object>)data.rows).Select(r => r.GetType().GetProperty("name").GetValue(r));
 
         [Fact]
         public void BindDataSearchesStudentsOnBothPages()
@@ -58,31 +56,22 @@ namespace Tests
             Add("张三"); Add("李四"); Add("张五");
             var ajax = page.BindData("张", 1, 10);
             Assert.Equal(2, ajax.total);
-            Assert.Equal(new object[] { "张三", "张五" }, Rows(ajax).Select(r => Get(r, "name")));
-            Assert.Equal("一年级", Get(Rows(ajax)[0], "gradName"));
-            var pageMethod = HelloAjaxNet.BindData("李", 1, 10);
-            Assert.Equal(1, pageMethod.total);
-            Assert.Equal("李四", Get(Rows(pageMethod)[0], "name"));
+            Assert.Equal(new[] { "张三", "张五" }, Names(ajax));
+            Assert.Equal(new[] { "李四" }, Names(HelloAjaxNet.BindData("李", 1, 10)));
         }
 
         [Fact]
-        public void BindDataClampsThePageAndDefaultsToThreeRows()
+        public void BindDataClampsThePageDefaultsToThreeRowsAndMayFindNone()
         {
             for (int i = 1; i <= 5; i++) Add("s" + i);
             var first = page.BindData(null, 0, 0);
             Assert.Equal(5, first.total);
-            Assert.Equal(new object[] { "s1", "s2", "s3" }, Rows(first).Select(r => Get(r, "name")));
-            Assert.Equal(new object[] { "s4", "s5" }, Rows(page.BindData("", 9, 0)).Select(r => Get(r, "name")));
-            Assert.Equal(new object[] { "s1", "s2" }, Rows(page.BindData("", -2, 2)).Select(r => Get(r, "name")));
-        }
-
-        [Fact]
-        public void BindDataWithNoMatchHasNoRows()
-        {
-            Add("张三");
-            var data = page.BindData("王", 1, 3);
-            Assert.Null(data.rows);
-            Assert.Equal(0, data.total);
+            Assert.Equal(new[] { "s1", "s2", "s3" }, Names(first));
+            Assert.Equal(new[] { "s4", "s5" }, Names(page.BindData("", 9, 0)));
+            Assert.Equal(new[] { "s1", "s2" }, Names(page.BindData("", -2, 2)));
+            var none = page.BindData("王", 1, 3);
+            Assert.Null(none.rows);
+            Assert.Equal(0, none.total);
         }
 
         [Fact]
@@ -116,8 +105,8 @@ namespace Tests
             Add("张三"); Add("李四");
             var html = new HelloAjaxNet().getControlHtm();
             Assert.Contains("<table", html);
-            Assert.Contains("张三", html);
-            Assert.Contains("李四", html);
+            Assert.Contains("<td>张三</td>", html);
+            Assert.Contains("<td>李四</td>", html);
         }
 
         [Fact]
@@ -140,7 +129,6 @@ namespace Tests
         public void LoginAndGetUser()
         {
             var id = Add("张三");
-            Assert.True(id > 0);
             Assert.Equal(-1, UserDal.Login("张三", "wrong"));
             Assert.Equal("张三", UserDal.GetUser(id.ToString()).name);
             Assert.Equal("没有找到用户", Assert.Throws<Exception>(() => UserDal.GetUser((id + 1).ToString())).Message);

@@ -1,7 +1,5 @@
-/* Stand-in for the native SQLite.Interop library that System.Data.SQLite.dll calls (served for Linux x64 only).
-   Each *_interop / interop_* function that this program's paths call hands on to libsqlite3; the plain
-   sqlite3_* functions resolve through libsqlite3 itself. On open it registers the SQL functions that the EF6
-   provider's SQL uses: last_rows_affected() and CHARINDEX(needle, haystack). */
+/* Stand-in for the native SQLite.Interop library that System.Data.SQLite.dll calls (see README): the *_interop
+   and interop_* functions hand on to libsqlite3, which serves the plain sqlite3_* ones itself. */
 #include <sqlite3.h>
 #include <string.h>
 
