@@ -10,8 +10,7 @@ namespace WebApplication1
 
         public static DataList<T> Create<TSource>(IOrderedQueryable<TSource> query, TSource shape, int pageIndex, int pageSize)
         {
-            var page = query.Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList();
-            return new DataList<T> { Value = page.Cast<T>().ToList() };
+            return new DataList<T> { Value = query.Skip((pageIndex - 1) * pageSize).Take(pageSize).AsEnumerable().Cast<T>().ToList() };
         }
     }
 }

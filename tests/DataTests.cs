@@ -21,9 +21,10 @@ namespace Tests
         public static void Fresh()
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
+            var db = Path.Combine(dir, "school.db");
             AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            File.Delete(Path.Combine(dir, "school.db"));
-            using (var c = new SQLiteConnection("data source=" + Path.Combine(dir, "school.db")))
+            File.Delete(db);
+            using (var c = new SQLiteConnection("data source=" + db))
             {
                 c.Open();
                 new SQLiteCommand(File.ReadAllText(Path.Combine(dir, "schema.sql")), c).ExecuteNonQuery();

@@ -65,9 +65,10 @@ namespace AjaxPro
             try
             {
                 var type = BuildManager.GetType(Path.GetFileNameWithoutExtension(context.Request.FilePath), true);
-                var method = type.GetMethod(context.Request.QueryString["method"]);
+                var name = context.Request.QueryString["method"];
+                var method = type.GetMethod(name);
                 if (method == null || !method.IsDefined(typeof(AjaxMethodAttribute), false))
-                    throw new MissingMethodException(type.FullName, context.Request.QueryString["method"]);
+                    throw new MissingMethodException(type.FullName, name);
                 var args = json.Deserialize<Dictionary<string, object>>(new StreamReader(context.Request.InputStream).ReadToEnd());
                 var values = method.GetParameters().Select(p => json.ConvertToType(args[p.Name], p.ParameterType)).ToArray();
                 answer = new { value = Plain(method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), values)) };
