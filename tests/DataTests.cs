@@ -108,6 +108,7 @@ namespace Tests
             Assert.Contains("<table", html);
             Assert.Contains("<td>张三</td>", html);
             Assert.Contains("<td>李四</td>", html);
+            Assert.DoesNotContain("<td>pw</td>", html);
         }
 
         [Fact]

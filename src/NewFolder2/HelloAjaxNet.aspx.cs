@@ -33,7 +33,7 @@ namespace WebApplication1.NewFolder2
             MyDb db = new MyDb();
 
             GridView gv = new GridView();
-            gv.DataSource = db.Students.ToList();
+            gv.DataSource = db.Students.ToList().Select(s => new { s.name, s.age, s.stuNo, s.loginName, s.createDate, s.isChecked, s.favors, s.GradId, s.gradName });
             gv.DataBind();
             StringWriter sw = new StringWriter();
             var tw = new HtmlTextWriter(sw);
