@@ -35,7 +35,7 @@ namespace WebApplication1
             if (!System.IO.Directory.Exists(dir)) System.IO.Directory.CreateDirectory(dir);
             var dot = file.FileName.LastIndexOf('.');
             var nn = dot >= 0 ? file.FileName.Substring(dot) : string.Empty;
-            var fn = dir + String.Format("{0:yyyy-MM-dd-HH-mm-ss}{1}", DateTime.Now, nn);
+            var fn = dir + String.Format("{0:yyyy-MM-dd-HH-mm-ss}-{1:N}{2}", DateTime.Now, Guid.NewGuid(), nn);
             file.SaveAs(fn);
 
             var db = new MyDb();

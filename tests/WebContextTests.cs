@@ -70,7 +70,8 @@ namespace Tests
             var rows = new MyDb().Files.OrderBy(f => f.id).ToList();
             Assert.Equal(new[] { "合同", "photo.png" }, rows.Select(f => f.fileName));
             Assert.Equal(Path.Combine(root, "UploadFiles"), Path.GetDirectoryName(rows[1].fullUrl));
-            Assert.Matches(@"^\d{4}(-\d\d){5}\.png$", Path.GetFileName(rows[1].fullUrl));
+            Assert.Matches(@"^\d{4}(-\d\d){5}-[0-9a-f]{32}\.png$", Path.GetFileName(rows[1].fullUrl));
+            Assert.NotEqual(rows[0].fullUrl, rows[1].fullUrl);
             Assert.Equal("picture", File.ReadAllText(rows[1].fullUrl));
         }
     }
