@@ -83,11 +83,11 @@ namespace WebApplication1
 
                     Dal dal = new Dal();
                     var allList = dal.GetAllFavors();
-                    string[] falv = favors.Split(',');
+                    string[] favorIds = favors.Split(',');
                     for (int k = 0; k < allList.Count; k++)
-                        for (int l = 0; l < falv.Length; l++)
+                        for (int l = 0; l < favorIds.Length; l++)
                         {
-                            if (allList[k].id == falv[l])
+                            if (allList[k].id == favorIds[l])
                             { allList[k].Checked = true; continue; }
 
                         }

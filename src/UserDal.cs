@@ -12,38 +12,38 @@ namespace WebApplication1
             if (!int.TryParse(id, out uid)) uid = -1;
 
             var db = new MyDb();
-            var set = db.Students.FirstOrDefault(r => r.stuNo == uid);
-            if (set != null) return set;
+            var student = db.Students.FirstOrDefault(r => r.stuNo == uid);
+            if (student != null) return student;
             else throw new Exception("没有找到用户");
         }
 
         public static int Login(string loginName, string loginPwd)
         {
             var db = new MyDb();
-            var set = db.Students.FirstOrDefault(r =>
+            var student = db.Students.FirstOrDefault(r =>
                  r.loginName == loginName
                  && r.loginPwd == loginPwd);
            
-            if (set == null) return -1;
-            else return set.stuNo;
+            if (student == null) return -1;
+            else return student.stuNo;
 
         }
 
-        public void ToUpload(HttpPostedFile file, string filename_ = null)
+        public void ToUpload(HttpPostedFile file, string fileName = null)
         {
             var dir = HttpContext.Current.Server.MapPath("~/UploadFiles/");
             if (!System.IO.Directory.Exists(dir)) System.IO.Directory.CreateDirectory(dir);
             var dot = file.FileName.LastIndexOf('.');
-            var nn = dot >= 0 ? file.FileName.Substring(dot) : string.Empty;
-            var fn = dir + String.Format("{0:yyyy-MM-dd-HH-mm-ss}-{1:N}{2}", DateTime.Now, Guid.NewGuid(), nn);
-            file.SaveAs(fn);
+            var extension = dot >= 0 ? file.FileName.Substring(dot) : string.Empty;
+            var path = dir + String.Format("{0:yyyy-MM-dd-HH-mm-ss}-{1:N}{2}", DateTime.Now, Guid.NewGuid(), extension);
+            file.SaveAs(path);
 
             var db = new MyDb();
-            var fs = new UploadFiles();
-            if (!string.IsNullOrEmpty(filename_)) fs.fileName = filename_;
-            else fs.fileName = file.FileName;
-            fs.fullUrl = fn;
-            db.Files.Add(fs);
+            var upload = new UploadFiles();
+            if (!string.IsNullOrEmpty(fileName)) upload.fileName = fileName;
+            else upload.fileName = file.FileName;
+            upload.fullUrl = path;
+            db.Files.Add(upload);
             db.SaveChanges();
 
         }
