@@ -40,7 +40,7 @@ namespace WebApplication1
                 GradId = (int?)studentInfo.grad.id,
                 gradName = studentInfo.grad.gradName,
                 isChecked = studentInfo.isChecked,
-                createDate = (DateTime?) studentInfo.createDate,
+                createDate = studentInfo.createDate,
                 favors=studentInfo.favors
 
             });
@@ -54,7 +54,7 @@ namespace WebApplication1
             var entity = new DataEntity();
             if (students.Count() > 0)
             {
-                var data = DataList<object>.Create(students.OrderBy(r=>r.stuNo), new
+                entity.rows = DataList<object>.Create(students.OrderBy(r=>r.stuNo), new
                 {
                     stuNo = 1,
                     name = "",
@@ -65,7 +65,6 @@ namespace WebApplication1
                     createDate = (DateTime?)DateTime.MinValue,
                     favors = ""
                 }, loadIndex, rowCount).Value;
-                entity.rows = data;
             }
             entity.total = students.Count();
 
@@ -118,8 +117,7 @@ namespace WebApplication1
                 var cookie = context.Request.Cookies["age"];
                 if (cookie == null || string.IsNullOrEmpty(cookie.Value))
                 {
-                    string value = "163";
-                    cookie = new System.Web.HttpCookie("age", value);
+                    cookie = new System.Web.HttpCookie("age", "163");
                     cookie.Expires = DateTime.Now.AddDays(1);
                     context.Response.Cookies.Add(cookie);
                 }

@@ -81,8 +81,7 @@ namespace WebApplication1
                 if (!string.IsNullOrEmpty(favors))
                 {
 
-                    Dal dal = new Dal();
-                    var allList = dal.GetAllFavors();
+                    var allList = new Dal().GetAllFavors();
                     string[] favorIds = favors.Split(',');
                     for (int k = 0; k < allList.Count; k++)
                         for (int l = 0; l < favorIds.Length; l++)
@@ -95,8 +94,7 @@ namespace WebApplication1
                 }
                 else
                 {
-                    Dal dal = new Dal();
-                    return dal.GetAllFavors();
+                    return new Dal().GetAllFavors();
                 }
             }
             set

@@ -36,8 +36,7 @@ namespace WebApplication1.NewFolder2
             gv.DataSource = db.Students.ToList().Select(s => new { s.name, s.age, s.stuNo, s.loginName, s.createDate, s.isChecked, s.favors, s.GradId, s.gradName });
             gv.DataBind();
             StringWriter sw = new StringWriter();
-            var tw = new HtmlTextWriter(sw);
-            gv.RenderControl(tw);
+            gv.RenderControl(new HtmlTextWriter(sw));
             return sw.ToString();
         }
 
@@ -74,8 +73,7 @@ namespace WebApplication1.NewFolder2
         [AjaxMethod]
         public static DataEntity BindData(string keyword, int page, int rows)
         {
-            Dal dal = new Dal();
-            return dal.BindData(keyword, page, rows);
+            return new Dal().BindData(keyword, page, rows);
         }
 
     }
